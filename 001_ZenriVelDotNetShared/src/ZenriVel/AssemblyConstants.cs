@@ -1,0 +1,11 @@
+namespace ZenriVel
+{
+    /// <summary>
+    /// Year strings shared by the assembly attributes.
+    /// </summary>
+    internal static class AssemblyConstants
+    {
+        public const string CurrentPublicationYear = "2015";
+        public const string FirstPublicationYear = "2015";
+    }
+}
