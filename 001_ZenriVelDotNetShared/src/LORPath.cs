@@ -19,7 +19,7 @@ namespace ZenriVel.DotNetShared
                 case zenviTor.CLIPBOARDS: return "ClipboardsPath";
                 case zenviTor.VISUALIZATIONS: return "VisualizationsPath";
                 case zenviTor.KEY_MAPS: return "KeyMapsPath";
-                case zenviTor.LOR_INTERNAL: return "LORInternalPath";
+                case zenviTor.TALVINIX: return "LORInternalPath";
                 case zenviTor.CANONICAL_AUDIO: return "CanonicalAudioPath";
                 case zenviTor.NETWORK_PREF: return "NetworkPath";
                 case zenviTor.NETWORK_EXPORT: return "NetworkExportPath";
