@@ -2,8 +2,6 @@ using System.Drawing;
 using Xunit;
 using ZenriVel.DotNetShared;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace ZenriVel.Tests
 {
     public class ColorTests

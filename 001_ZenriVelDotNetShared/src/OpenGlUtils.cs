@@ -34,11 +34,10 @@ namespace ZenriVel.DotNetShared
         {
             using (Graphics g = Graphics.FromHwnd(IntPtr.Zero))
             {
-                // The HDC is not released here, so each call holds a device context until the
-                // Graphics is disposed.
                 IntPtr desktop = g.GetHdc();
                 int LogicalScreenHeight = GetDeviceCaps(desktop, (int)DeviceCap.VERTRES);
                 int PhysicalScreenHeight = GetDeviceCaps(desktop, (int)DeviceCap.DESKTOPVERTRES);
+                g.ReleaseHdc(desktop);
 
                 return (float)PhysicalScreenHeight / (float)LogicalScreenHeight;
             }
