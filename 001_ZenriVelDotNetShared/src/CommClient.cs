@@ -155,14 +155,10 @@ namespace ZenriVel.DotNetShared
                 {
                     if (value)
                     {
-                        // Connect is asynchronous; the identification message is sent only if the
-                        // socket already reports connected, otherwise SendMessage drops it.
+                        // Connect is asynchronous; ConnectCallback sends the identification
+                        // message once the socket is connected.
                         Connect();
                         m_enabled = value;
-                        if (!string.IsNullOrEmpty(AppIdentity))
-                        {
-                            SendIdentificationMessage();
-                        }
                     }
                     else
                     {
@@ -465,6 +461,10 @@ namespace ZenriVel.DotNetShared
                     tmpclient.EndConnect(asyncresult);
                     m_seqchar = (char)'0';
                     Trace.WriteLine("Socket connected to " + tmpclient.Client.RemoteEndPoint.ToString());
+                    if (!string.IsNullOrEmpty(AppIdentity))
+                    {
+                        SendIdentificationMessage();
+                    }
                 }
             }
             catch (Exception e)
