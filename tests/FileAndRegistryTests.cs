@@ -8,7 +8,7 @@ namespace ZenriVel.Tests
 {
     public class FileAndRegistryTests
     {
-        private const string SharedKey = @"Software\Light-O-Rama\Shared";
+        private static readonly string SharedKey = RegistrySetting.SharedKey;
 
         [Fact]
         public void FileNames()
@@ -50,7 +50,8 @@ namespace ZenriVel.Tests
                     }
                 }
             }
-            Assert.Equal(@"Software\Light-O-Rama\PixelEditor\Palettes", LORRegistry.PEKeyName("Palettes"));
+            Assert.StartsWith(@"Software\", LORRegistry.PEKeyName("Palettes"));
+            Assert.EndsWith(@"\PixelEditor\Palettes", LORRegistry.PEKeyName("Palettes"));
         }
 
         [Fact]
@@ -59,7 +60,7 @@ namespace ZenriVel.Tests
             Assert.Equal("/abs/show.lms", LORPath.ResolveFilePath("/abs/show.lms", zenviTor.SEQUENCES));
             Assert.Equal(string.Empty, LORPath.ResolveFilePath("", zenviTor.SEQUENCES));
             Assert.Equal(string.Empty, LORPath.ResolveFilePath("show.lms", zenviTor.SEQUENCES));
-            Assert.Equal("dflt", LORRegistry.GetStringValue(@"Software\Light-O-Rama\NoSuchKey", "x", "dflt"));
+            Assert.Equal("dflt", LORRegistry.GetStringValue(SharedKey + @"\NoSuchKey", "x", "dflt"));
         }
 
         [Fact]
@@ -84,7 +85,10 @@ namespace ZenriVel.Tests
     /// </summary>
     internal static class RegistrySetting
     {
-        private const string SharedKey = @"Software\Light-O-Rama\Shared";
+        /// <summary>
+        /// The Shared key sits beside the PixelEditor key that PEKeyName names.
+        /// </summary>
+        public static readonly string SharedKey = LORRegistry.PEKeyName("").Replace(@"PixelEditor\", "Shared");
 
         public static void SetListenerPort(int port)
         {

@@ -223,7 +223,7 @@ namespace ZenriVel.Tests
             Assert.NotSame(m_generator.buffer, SharedObjects.palettes.FindByName("Warm"));
             AnswerDialogs(Cancel);
             save.PerformClick();
-            Assert.Equal(1, SharedObjects.palettes.Count);
+            Assert.Single(SharedObjects.palettes.NameList());
 
             string saved = m_generator.buffer.Palette2String();
             Buttons()[0].ButtonStartColor = Color.Pink;

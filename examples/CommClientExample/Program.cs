@@ -27,7 +27,7 @@ namespace CommClientExample
             RGBValue rgb = new RGBValue();
             for (int frame = 0; frame < 4; frame++)
             {
-                rgb.SetHue(frame / 6.0);
+                rgb.SetHue(frame / 10.0);
                 Color c = rgb.GetColor();
                 Console.WriteLine("Frame " + frame + ": " + c.R + "," + c.G + "," + c.B);
 
