@@ -35,6 +35,14 @@ namespace ZenriVel.Tests
             return Color.FromArgb(px[0], px[1], px[2]);
         }
 
+        private static void Draw(VBObase bulbs)
+        {
+            Assert.True(bulbs.CreateBuffers());
+            bulbs.SendVertexData();
+            bulbs.SendColorData();
+            bulbs.PaintBuffers();
+        }
+
         [Fact]
         public void GLHelpers()
         {
@@ -107,11 +115,8 @@ namespace ZenriVel.Tests
             {
                 hires.SetBulbColor(i, Color.FromArgb(0, 255, 0), 255);
             }
-            Assert.True(hires.CreateBuffers());
+            Draw(hires);
             Assert.True(hires.BuffersCreated);
-            hires.SendVertexData();
-            hires.SendColorData();
-            hires.PaintBuffers();
             foreach (PropBulbShapes shape in shapes)
             {
                 ColorTests.AssertRgb(0, 255, 0, Pixel(20 + 40 * ((int)shape % 5), (int)shape < 5 ? 150 : 50));
@@ -130,10 +135,7 @@ namespace ZenriVel.Tests
             lores.ColorAll(Color.White);
             lores.SetBulbColor(1, Color.Red, 255);
             lores.SetBulbColor(2, Color.Blue, 255);
-            lores.CreateBuffers();
-            lores.SendVertexData();
-            lores.SendColorData();
-            lores.PaintBuffers();
+            Draw(lores);
             ColorTests.AssertRgb(255, 255, 255, Pixel(100, 100));
             ColorTests.AssertRgb(255, 0, 0, Pixel(150, 100));
             lores.DeleteBuffers();
@@ -153,10 +155,7 @@ namespace ZenriVel.Tests
             hires.ColorAll(Color.Blue);
             hires.SetBulbColor(0, Color.White, 200);
             hires.SetBulbColor(1, Color.Black, 255);
-            hires.CreateBuffers();
-            hires.SendVertexData();
-            hires.SendColorData();
-            hires.PaintBuffers();
+            Draw(hires);
             hires.DeleteBuffers();
 
             Color centre = Pixel(50, 100);
