@@ -183,6 +183,13 @@ namespace ZenriVel.Tests
             Raise(flow, "OnDragDrop", new DragEventArgs(new DataObject(buttons[0]), 0, drop.X, drop.Y, DragDropEffects.Move, DragDropEffects.Move));
             Assert.Equal(new[] { "Lime/Lime+", "Blue/Blue+", "Orange/Red+" }, PaletteColours(m_generator.buffer).Take(3).ToArray());
 
+            // Dropped in the gap after button 3, on no button, it moves to the end.
+            Point gap = new Point(buttons[3].Right + 1, buttons[3].Top + 5);
+            Assert.Null(flow.GetChildAtPoint(gap));
+            gap = flow.PointToScreen(gap);
+            Raise(flow, "OnDragDrop", new DragEventArgs(new DataObject(buttons[1]), 0, gap.X, gap.Y, DragDropEffects.Move, DragDropEffects.Move));
+            Assert.Equal(new[] { "Blue/Blue+", "Orange/Red+", "Yellow/Yellow-", "White/White-", "Black/Black-", "Lime/Lime+" }, PaletteColours(m_generator.buffer));
+
             PaletteClass fresh = new PaletteClass();
             m_generator.buffer = fresh;
             Assert.Equal(6, PaletteColours(fresh).Length);
@@ -193,7 +200,7 @@ namespace ZenriVel.Tests
             m_panel.UpdateUI();
             Assert.Equal(Color.Cyan.ToArgb(), Buttons()[0].ButtonStartColor.ToArgb());
             Assert.False(Buttons()[0].Checked);
-            Assert.Equal(Color.Blue.ToArgb(), Buttons()[1].ButtonStartColor.ToArgb());
+            Assert.Equal(Color.Orange.ToArgb(), Buttons()[1].ButtonStartColor.ToArgb());
             Assert.True(MenuItem("unicolorToolStripMenuItem").Checked);
             Assert.False(Buttons()[0].ShowSplitColors);
             Assert.Equal(1, PaletteColours(fresh).Length);

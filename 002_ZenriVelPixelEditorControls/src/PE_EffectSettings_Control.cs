@@ -250,9 +250,10 @@ namespace ZenriVel.PixelEditor.Controls
             //Find the closest button to where the mouse was dropped
             Point clientPoint = flowLayoutPanelPalette.PointToClient(new Point(e.X, e.Y));
             Control dropTarget = flowLayoutPanelPalette.GetChildAtPoint(clientPoint);
-            // Dropped in a gap, no child is hit and IndexOf gives -1; SetChildIndex then moves the
-            // button to the end.
+            // Dropped in a gap, no child is hit and IndexOf gives -1; the button then moves to the
+            // end.
             int dropIndex = flowLayoutPanelPalette.Controls.IndexOf(dropTarget);
+            if (dropIndex < 0) dropIndex = flowLayoutPanelPalette.Controls.Count - 1;
 
             //Reposition it
             PE_ColorButton_Control droppedObject = (PE_ColorButton_Control)e.Data.GetData(typeof(PE_ColorButton_Control));
