@@ -1,7 +1,9 @@
 using System;
 using System.Drawing;
+using System.Threading;
 using System.Windows.Forms;
 using ZenriVel.PixelEditor.Controls;
+using ZenriVel.PixelEditor.Core;
 using ZenriVel.PixelEditor.Effects;
 
 namespace PixelEditorExample
@@ -30,7 +32,14 @@ namespace PixelEditorExample
             form.Controls.Add(groupBox);
 
             panel.EffectGenerator = generator;
+            // The panel writes its palette into each buffer the generator is handed.
+            generator.buffer = new PaletteClass();
             panel.UpdateUI();
+            // As under .NET, an exception from an event handler shows its message and the window goes on.
+            Application.ThreadException += delegate (object sender, ThreadExceptionEventArgs e)
+            {
+                MessageBox.Show(e.Exception.Message, form.Text);
+            };
             form.FormClosed += delegate
             {
                 Console.WriteLine("Effect: " + generator.CurrentEffectName);
