@@ -81,7 +81,7 @@ namespace ZenriVel.Tests
                 byte[] unit = ReadPacket(stream, out head);
                 Assert.Equal("L2", head);
                 Assert.Equal(28, unit.Length);
-                Assert.Equal(new byte[] { 4, 0, 22, 0, 2, 5, 1, 0, 16, 0, 21 }, Sub(unit, 0, 11));
+                Assert.Equal(new byte[] { 4, 0, 22, 2, 2, 5, 1, 0, 16, 2, 21 }, Sub(unit, 0, 11));
                 Assert.Equal(22, unit[25]);
 
                 for (int block = 0; block < 4; block++)

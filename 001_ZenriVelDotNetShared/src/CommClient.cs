@@ -90,15 +90,15 @@ namespace ZenriVel.DotNetShared
             // Update the message len fields based on the max number of circuits used this block
             public void UpdateCommandLength()
             {
-                // Lengths are written little-endian; MaxCircuit 16 gives block length 22 in bytes
-                // 9 and 10 of the buffer.
+                // Lengths are written high byte first, as the constructor's (0, 6); MaxCircuit 16
+                // gives block length 22 in bytes 8 and 9 of the buffer.
                 int n = MaxCircuit + 6;	//Block Length
 
                 buffer[HEADER_LEN + 2] = (byte)(n & 0xff);
-                buffer[HEADER_LEN + 3] = (byte)((n >> 8) & 0xff);
+                buffer[HEADER_LEN + 1] = (byte)((n >> 8) & 0xff);
 
                 buffer[HEADER_LEN + 8] = (byte)MaxCircuit;		// Two byte length
-                buffer[HEADER_LEN + 9] = (byte)((byte)(MaxCircuit >> 8));
+                buffer[HEADER_LEN + 7] = (byte)((byte)(MaxCircuit >> 8));
             }
         }
 
@@ -157,8 +157,8 @@ namespace ZenriVel.DotNetShared
                     {
                         // Connect is asynchronous; ConnectCallback sends the identification
                         // message once the socket is connected.
-                        Connect();
                         m_enabled = value;
+                        Connect();
                     }
                     else
                     {

@@ -98,7 +98,10 @@ namespace ZenriVel.DotNetShared
             if (String.IsNullOrEmpty(filename))
                 throw (new ArgumentException(filename));
 
-            return LoadTexture(new Bitmap(filename));
+            using (Bitmap bmp = new Bitmap(filename))
+            {
+                return LoadTexture(bmp);
+            }
         }
 
         /// <summary>

@@ -72,14 +72,13 @@ namespace LightingListener
             }
             if (header[0] == 'L' && payload.Length >= 10)
             {
-                int count = payload[8] | (payload[9] << 8);
                 if (payload[0] == 3)
                 {
-                    return line + "DMX universe " + (payload[4] | (payload[5] << 8)) + Intensities(payload, count);
+                    return line + "DMX universe " + (payload[4] | (payload[5] << 8)) + Intensities(payload, payload.Length);
                 }
                 if (payload[0] == 4)
                 {
-                    return line + "network " + payload[4] + " unit " + payload[5] + Intensities(payload, count);
+                    return line + "network " + payload[4] + " unit " + payload[5] + Intensities(payload, (payload[7] << 8) | payload[8]);
                 }
             }
             return line + payload.Length + " bytes";
