@@ -64,20 +64,26 @@ namespace RiffLib
     public string LastErrorMessage { get; private set; }
     public AviReader(string filename) {
       fs = new FileStream(filename, FileMode.Open, FileAccess.Read);
-      fileSize = fs.Length;
-      FourCC type = new FourCC(readUInt());
-      riffSize = readUInt();
-      FourCC list = new FourCC(readUInt());
-      dataCompression = string.Empty;
-      FrameNumber = 0;
-      LastErrorMessage = string.Empty;
-      if (type == KnownFourCCs.ListTypes.Riff && list == KnownFourCCs.Lists.Avi) {
-        findFourccAndRead(KnownFourCCs.Lists.Header, true, fileSize);
-        fs.Position = headerPositionEnd;
-        findFourccAndRead(KnownFourCCs.Lists.Movie, true, fileSize);
-        moviePositionStart = fs.Position;
+      try {
+        fileSize = fs.Length;
+        FourCC type = new FourCC(readUInt());
+        riffSize = readUInt();
+        FourCC list = new FourCC(readUInt());
+        dataCompression = string.Empty;
+        FrameNumber = 0;
+        LastErrorMessage = string.Empty;
+        if (type == KnownFourCCs.ListTypes.Riff && list == KnownFourCCs.Lists.Avi) {
+          findFourccAndRead(KnownFourCCs.Lists.Header, true, fileSize);
+          fs.Position = headerPositionEnd;
+          findFourccAndRead(KnownFourCCs.Lists.Movie, true, fileSize);
+          moviePositionStart = fs.Position;
+        }
+        else LastErrorMessage = "Not an AVI file";
       }
-      else LastErrorMessage = "Not an AVI file";
+      catch {
+        Close();
+        throw;
+      }
     }
     public void Close() {
       if (fs != null) {
@@ -235,7 +241,7 @@ namespace RiffLib
       return true;
     }
     private bool readFixedLengthFrame(int size) {
-      long rowSize = (long)scanLineSize * dwHeight;
+      long rowSize = (long)scanLineSize * biHeight;
       if (rowSize < 0 || size < rowSize) return false; //too small
       byte[] buf = new byte[size];
       int n = fs.Read(buf, 0, size);
@@ -252,7 +258,7 @@ namespace RiffLib
         default:
           return false;
       }
-      var bitmapData = currentBitmap.LockBits(new System.Drawing.Rectangle(0, 0, dwWidth, dwHeight), System.Drawing.Imaging.ImageLockMode.WriteOnly, format);
+      var bitmapData = currentBitmap.LockBits(new System.Drawing.Rectangle(0, 0, dwWidth, biHeight), System.Drawing.Imaging.ImageLockMode.WriteOnly, format);
       try {
         if (rowSize > (long)Math.Abs(bitmapData.Stride) * bitmapData.Height) return false;
         System.Runtime.InteropServices.Marshal.Copy(buf, 0, bitmapData.Scan0, (int)rowSize);
