@@ -40,12 +40,18 @@ namespace ZenriVel.PixelEditor.Controls
             rectGap.Height = sizeText.Height;
 
             // Fill background for text "gap"
-            e.Graphics.FillRectangle
-                (new SolidBrush(this.BackColor), rectGap);
+            using (SolidBrush backBrush = new SolidBrush(this.BackColor))
+            {
+                e.Graphics.FillRectangle
+                    (backBrush, rectGap);
+            }
 
             // Draw text over the border gap
-            e.Graphics.DrawString(this.Text, this.Font,
-               new SolidBrush(this.ForeColor), rectGap);
+            using (SolidBrush textBrush = new SolidBrush(this.ForeColor))
+            {
+                e.Graphics.DrawString(this.Text, this.Font,
+                   textBrush, rectGap);
+            }
         }
 
     }
