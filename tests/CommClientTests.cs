@@ -62,8 +62,6 @@ namespace ZenriVel.Tests
                 string head;
                 Assert.Equal("Tester", Encoding.ASCII.GetString(ReadPacket(stream, out head)));
                 Assert.Equal("I0", head);
-                // The callback thread advances the sequence just after its write; let it finish.
-                Thread.Sleep(100);
 
                 CommClient.StartBlock();
                 CommClient.SetChannel(7, 258, 0, 1, 11);

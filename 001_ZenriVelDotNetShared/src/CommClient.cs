@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Net.Sockets;
+using System.Runtime.CompilerServices;
 using System.Text;
 
 namespace ZenriVel.DotNetShared
@@ -374,6 +375,7 @@ namespace ZenriVel.DotNetShared
         /// <param name="command"></param>
         /// <param name="buffer"></param>
         /// <param name="commandlen"></param>
+        [MethodImpl(MethodImplOptions.Synchronized)]    // The connect callback's thread sends too.
         private static void SendMessage(byte command, byte[] buffer, int commandlen)
         {
             // Silently drops the message when there is no connected client; the sequence character
