@@ -126,7 +126,7 @@ namespace ZenriVel.DotNetShared
 
         /// <summary>
         /// Screen-style blend: 200 over 100 gives 200 + 100 - 78.125 = 221. Dividing by 256 rather
-        /// than 255 keeps 255 over 255 at 256 - 1 = 254.
+        /// than 255 gives 255 over 255 as 510 - 254.004, truncated to 255.
         /// </summary>
         private static int CompressChannel(byte b0, byte b1)
         {
@@ -226,9 +226,9 @@ namespace ZenriVel.DotNetShared
             // Each ratio is how much of that light channel the effect color covers, capped at 1;
             // the smallest ratio wins, e.g. effect (255,128,0) on light (255,255,0) gives min(1,
             // 0.5, 1) = 0.5.
-            float rr = (lightColor.R == 0) ? 1.0f : (float)Math.Min(effectColor.R, lightColor.R) / (float)lightColor.R;
-            float rg = (lightColor.G == 0) ? 1.0f : (float)Math.Min(effectColor.G, lightColor.G) / (float)lightColor.G;
-            float rb = (lightColor.B == 0) ? 1.0f : (float)Math.Min(effectColor.B, lightColor.B) / (float)lightColor.B;
+            float rr = (lightColor.R == 0) ? 1.0f : (float)Math.Min(effectColor.R, lightColor.R) / lightColor.R;
+            float rg = (lightColor.G == 0) ? 1.0f : (float)Math.Min(effectColor.G, lightColor.G) / lightColor.G;
+            float rb = (lightColor.B == 0) ? 1.0f : (float)Math.Min(effectColor.B, lightColor.B) / lightColor.B;
             return Math.Min(Math.Min(rr, rg), rb);
         }
     }

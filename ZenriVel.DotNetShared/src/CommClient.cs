@@ -34,7 +34,7 @@ namespace ZenriVel.DotNetShared
         /// <summary>
         /// Cycles '0' to '9' and is reset to '0' on each new connection.
         /// </summary>
-        private static char m_seqchar = (char)'0';         // Sequence number 0 to 9
+        private static char m_seqchar = '0';         // Sequence number 0 to 9
         private static TcpClient client = null;
         /// <summary>
         /// Units are kept across blocks; StartBlock clears only the DMX universes, so LOR circuit
@@ -99,7 +99,7 @@ namespace ZenriVel.DotNetShared
                 buffer[HEADER_LEN + 1] = (byte)((n >> 8) & 0xff);
 
                 buffer[HEADER_LEN + 8] = (byte)MaxCircuit;		// Two byte length
-                buffer[HEADER_LEN + 7] = (byte)((byte)(MaxCircuit >> 8));
+                buffer[HEADER_LEN + 7] = (byte)(MaxCircuit >> 8);
             }
         }
 
@@ -461,7 +461,7 @@ namespace ZenriVel.DotNetShared
                 if (tmpclient.Client != null)
                 {
                     tmpclient.EndConnect(asyncresult);
-                    m_seqchar = (char)'0';
+                    m_seqchar = '0';
                     Trace.WriteLine("Socket connected to " + tmpclient.Client.RemoteEndPoint.ToString());
                     if (!string.IsNullOrEmpty(AppIdentity))
                     {

@@ -39,7 +39,7 @@ namespace ZenriVel.DotNetShared
                 int PhysicalScreenHeight = GetDeviceCaps(desktop, (int)DeviceCap.DESKTOPVERTRES);
                 g.ReleaseHdc(desktop);
 
-                return (float)PhysicalScreenHeight / (float)LogicalScreenHeight;
+                return (float)PhysicalScreenHeight / LogicalScreenHeight;
             }
         }
 
@@ -134,7 +134,7 @@ namespace ZenriVel.DotNetShared
         /// </summary>
         public static void DrawCircle(float cx, float cy, float r, int num_segments)
         {
-            double theta = 2 * Math.PI / (double)num_segments;
+            double theta = 2 * Math.PI / num_segments;
             double c = System.Math.Cos(theta);//precalculate the sine and cosine
             double s = System.Math.Sin(theta);
             double t;

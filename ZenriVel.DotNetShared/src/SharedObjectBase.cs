@@ -42,8 +42,8 @@ namespace ZenriVel.DotNetShared
         /// <summary>
         /// Empty virtual base method.  Derived classes can implement to pull custom collections in from XML.
         /// </summary>
-        /// <param name="writer"></param>
-        public virtual void ReadXmlCollections(XmlReader writer) { }
+        /// <param name="reader"></param>
+        public virtual void ReadXmlCollections(XmlReader reader) { }
 
         /// <summary>
         /// Base virtual method.  Derivced classes can override for any custom initialization needed when this object
