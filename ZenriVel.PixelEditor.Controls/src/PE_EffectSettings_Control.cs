@@ -276,10 +276,10 @@ namespace ZenriVel.PixelEditor.Controls
             //Refer: https://stackoverflow.com/questions/11658598/drag-and-drop-tablelayoutpanel-controls-dynamically
             if (e.Data.GetDataPresent(typeof(PE_ColorButton_Control)))
             {
-                PE_ColorButton_Control song = (PE_ColorButton_Control)e.Data.GetData(typeof(PE_ColorButton_Control));
+                PE_ColorButton_Control draggedButton = (PE_ColorButton_Control)e.Data.GetData(typeof(PE_ColorButton_Control));
                 // Only buttons from this panel may be moved here; a button dragged from another
                 // panel gets no drop effect.
-                if (song != null && song.Parent == sender)
+                if (draggedButton != null && draggedButton.Parent == sender)
                 {
                     e.Effect = DragDropEffects.Move;
                     return;
@@ -288,7 +288,7 @@ namespace ZenriVel.PixelEditor.Controls
             e.Effect = DragDropEffects.None;
         }
 
-        #region Windows Desiner
+        #region Windows Designer
 
         private System.ComponentModel.IContainer components = null;
 
