@@ -6,7 +6,7 @@ using System.Drawing;
 namespace RiffLib
 {
   public class AviReader : IDisposable {
-    static int BITMASK24 = 0x00010 << 12;
+    static int BITMASK24 = 0x10000;
     private int paddingGranularity = 2;
     private Bitmap currentBitmap;
     private FileStream fs;
@@ -118,7 +118,7 @@ namespace RiffLib
       {
         FourCC type = readType(endPosition);
         if (type == (FourCC)0U) return -1L;
-        long size = (long)readUInt();
+        long size = readUInt();
         chunkEndPos = fs.Position + size;
         if (type == KnownFourCCs.ListTypes.List) {
           type = new FourCC(readUInt());
@@ -236,8 +236,6 @@ namespace RiffLib
       byte[] buf = new byte[size];
       int n = fs.Read(buf, 0, size);
       if (n < buf.Length) return false;
-      using (MemoryStream ms = new MemoryStream(buf, false)) {
-      }
       return true;
     }
     private bool readFixedLengthFrame(int size) {
@@ -320,9 +318,9 @@ namespace RiffLib
 
       if (hasPalette && biClrUsed == 0) biClrUsed = 1 << biBitCount;
       if (hasPalette) {
-        long longefsPal = endPosition - fs.Position;
-        if (longefsPal < biClrUsed * 4) {
-          throw new Exception("Not enough data (" + longefsPal + ") for palette of size " + biClrUsed * 4);
+        long bytesLeft = endPosition - fs.Position;
+        if (bytesLeft < biClrUsed * 4) {
+          throw new Exception("Not enough data (" + bytesLeft + ") for palette of size " + biClrUsed * 4);
         }
         byte[] Red = new byte[biClrUsed];
         byte[] Green = new byte[biClrUsed];
@@ -370,15 +368,15 @@ namespace RiffLib
 
     private FourCC readType(long endPosition) {
       while (true) {
-        long padding = fs.Position;
-        if (padding%paddingGranularity!=0) {
-          padding=(padding/paddingGranularity+1)*paddingGranularity;
-          fs.Position = padding;
+        long position = fs.Position;
+        if (position%paddingGranularity!=0) {
+          position=(position/paddingGranularity+1)*paddingGranularity;
+          fs.Position = position;
         }
-        if (padding >= endPosition) return (FourCC)0U; // no more.
+        if (position >= endPosition) return (FourCC)0U; // no more.
         FourCC type = new FourCC(readUInt());
         if (type != KnownFourCCs.Chunks.Junk) { return type; }
-        long size= (long)readUInt();
+        long size= readUInt();
         fs.Position+=size;
       }
     }
